@@ -1,0 +1,9 @@
+using System;
+
+namespace IWinZipService
+{
+    public interface IWinZipService
+    {
+        bool Run(string strArgs);
+    }
+}
