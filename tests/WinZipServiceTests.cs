@@ -1,0 +1,96 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace WinZipService.Tests
+{
+    // One class, so that the tests run one after another: the service always takes port 9000.
+    public class WinZipServiceTests
+    {
+        private const string Help = "At this line you should show help to this application.";
+        private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+        private static readonly string[] GoodSwitches = { "/id:logs", "/if", "a.log", "b.log", "/od:reports", "/o:rep%.txt" };
+
+        private static Process Start(string file, params string[] args)
+        {
+            var info = new ProcessStartInfo(file, string.Join(" ", args.Select(a => "\"" + a + "\"")))
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = Bin
+            };
+            return Process.Start(info);
+        }
+
+        private static (int Code, string Out, string Err) Client(params string[] args)
+        {
+            using (var client = Start("mono", new[] { Path.Combine(Bin, "WinZipServiceClient.exe") }.Concat(args).ToArray()))
+            {
+                var err = client.StandardError.ReadToEndAsync();
+                string output = client.StandardOutput.ReadToEnd();
+                if (!client.WaitForExit(60000))
+                    Process.GetProcessById(client.Id).Kill();
+                client.WaitForExit();
+                return (client.ExitCode, output, err.Result);
+            }
+        }
+
+        private static void AssertNoCall((int Code, string Out, string Err) run)
+        {
+            Assert.Equal(0, run.Code);
+            Assert.StartsWith("Copyright (C) 2010 Jan Novak", run.Out);
+            Assert.Contains(Help, run.Out);
+            Assert.DoesNotContain("Remoting", run.Err);
+        }
+
+        [Fact]
+        public void ClientWithoutArgumentsShowsHelpAndContactsNothing()
+        {
+            AssertNoCall(Client());
+        }
+
+        [Theory]
+        [InlineData("/x:1")]
+        [InlineData("")]
+        public void BadSwitchShowsHelpAndMakesNoCall(string bad)
+        {
+            AssertNoCall(Client("/id:logs", bad));
+        }
+
+        [Fact]
+        public void ClientRunsZipProcessorOnTheService()
+        {
+            string lockFile = Path.GetTempFileName();
+            File.Delete(lockFile);
+            using (var service = Start("mono-service", "--no-daemon", "-l:" + lockFile, Path.Combine(Bin, "WinZipService.exe")))
+            {
+                try
+                {
+                    Assert.Equal("Press [ENTER] to exit.", service.StandardOutput.ReadLine());
+                    var run = Client(GoodSwitches);
+                    Assert.Equal(0, run.Code);
+                    Assert.DoesNotContain(Help, run.Out);
+                    Assert.Equal("", run.Err);
+                }
+                finally
+                {
+                    Process.GetProcessById(service.Id).Kill();
+                    service.WaitForExit();
+                    File.Delete(lockFile);
+                }
+            }
+        }
+
+        [Fact]
+        public void ClientFailsWithRemotingErrorWithoutService()
+        {
+            var run = Client(GoodSwitches);
+            Assert.NotEqual(0, run.Code);
+            Assert.Contains("System.Runtime.Remoting.RemotingException", run.Err);
+        }
+    }
+}
