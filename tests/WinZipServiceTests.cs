@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.ServiceProcess;
 using Xunit;
 
 namespace WinZipService.Tests
@@ -91,6 +92,13 @@ namespace WinZipService.Tests
             var run = Client(GoodSwitches);
             Assert.NotEqual(0, run.Code);
             Assert.Contains("System.Runtime.Remoting.RemotingException", run.Err);
+        }
+
+        [Fact]
+        public void InstallerInstallsTheServiceUnderItsOwnName()
+        {
+            var installer = new ProjectInstaller().Installers.OfType<ServiceInstaller>().Single();
+            Assert.Equal(installer.ServiceName, new WinServiceZip().ServiceName);
         }
     }
 }

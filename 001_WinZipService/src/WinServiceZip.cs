@@ -23,7 +23,7 @@ namespace WinZipService
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.ServiceName = "Service1";
+            this.ServiceName = "WinZipService";
         }
         #endregion
 
