@@ -33,8 +33,6 @@ namespace WinZipService.Tests
             {
                 var err = client.StandardError.ReadToEndAsync();
                 string output = client.StandardOutput.ReadToEnd();
-                if (!client.WaitForExit(60000))
-                    Process.GetProcessById(client.Id).Kill();
                 client.WaitForExit();
                 return (client.ExitCode, output, err.Result);
             }

@@ -1,5 +1,3 @@
-using System;
-
 namespace IWinZipService
 {
     public interface IWinZipService
