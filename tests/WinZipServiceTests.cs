@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
 using System.ServiceProcess;
 using Xunit;
 
@@ -70,6 +72,9 @@ namespace WinZipService.Tests
                 try
                 {
                     Assert.Equal("Press [ENTER] to exit.", service.StandardOutput.ReadLine());
+                    var listeners = IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Where(e => e.Port == 9000).ToList();
+                    Assert.NotEmpty(listeners);
+                    Assert.All(listeners, e => Assert.True(IPAddress.IsLoopback(e.Address), e.ToString()));
                     var run = Client(GoodSwitches);
                     Assert.Equal(0, run.Code);
                     Assert.DoesNotContain(Help, run.Out);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.ServiceProcess;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
@@ -36,7 +37,10 @@ namespace WinZipService
 
         protected override void OnStart(string[] args)
         {
-            TcpServerChannel serverChannel = new TcpServerChannel(9000);
+            Hashtable channelProperties = new Hashtable();
+            channelProperties["port"] = 9000;
+            channelProperties["rejectRemoteRequests"] = true;
+            TcpServerChannel serverChannel = new TcpServerChannel(channelProperties, null);
             ChannelServices.RegisterChannel(serverChannel);
 
             WellKnownServiceTypeEntry serviceEntry = new WellKnownServiceTypeEntry(typeof(ZipProcessor), "ZipProcessor", WellKnownObjectMode.SingleCall);
