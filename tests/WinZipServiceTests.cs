@@ -4,6 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
 using System.ServiceProcess;
 using Xunit;
 
@@ -75,9 +78,11 @@ namespace WinZipService.Tests
                     var listeners = IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Where(e => e.Port == 9000).ToList();
                     Assert.NotEmpty(listeners);
                     Assert.All(listeners, e => Assert.True(IPAddress.IsLoopback(e.Address), e.ToString()));
+                    // ZipProcessor.Run returns false, and the client reports it.
                     var run = Client(GoodSwitches);
-                    Assert.Equal(0, run.Code);
+                    Assert.Equal(1, run.Code);
                     Assert.DoesNotContain(Help, run.Out);
+                    Assert.Contains("The service reported a failure.", run.Out);
                     Assert.Equal("", run.Err);
                 }
                 finally
@@ -86,6 +91,32 @@ namespace WinZipService.Tests
                     service.WaitForExit();
                     File.Delete(lockFile);
                 }
+            }
+        }
+
+        private class RecordingService : MarshalByRefObject, IWinZipService.IWinZipService
+        {
+            public string Args;
+            public bool Run(string strArgs) { Args = strArgs; return true; }
+        }
+
+        [Fact]
+        public void ClientPassesItsOptionsToRun()
+        {
+            var channel = new TcpServerChannel(new System.Collections.Hashtable { { "port", 9000 }, { "rejectRemoteRequests", true } }, null);
+            ChannelServices.RegisterChannel(channel, false);
+            var service = new RecordingService();
+            RemotingServices.Marshal(service, "ZipProcessor");
+            try
+            {
+                var run = Client(GoodSwitches);
+                Assert.Equal(0, run.Code);
+                Assert.Equal("/id:logs /if a.log b.log /od:reports /o:rep{0}.txt", service.Args);
+            }
+            finally
+            {
+                RemotingServices.Disconnect(service);
+                ChannelServices.UnregisterChannel(channel);
             }
         }
 

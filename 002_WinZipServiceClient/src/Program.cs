@@ -135,7 +135,12 @@ namespace WinZipServiceClient
              typeof(IWinZipService.IWinZipService),
              "tcp://localhost:9000/ZipProcessor");
                        
-            WinZipService.Run("http://www.garvotix.example");
+            String strArgs = String.Format("/id:{0} /if {1} /od:{2} /o:{3}", logFolder, String.Join(" ", logFiles.ToArray()), reportFolder, reportFile);
+            if (!WinZipService.Run(strArgs))
+            {
+                Console.WriteLine("The service reported a failure.");
+                Environment.ExitCode = 1;
+            }
 
             return;
         }
